@@ -1,0 +1,39 @@
+using UnityEngine;
+
+public class DataHelpers : MonoBehaviour
+{
+    public static float GetFloatFromString(string data)
+    {
+        return float.Parse(data);
+    }
+
+    public static double GetDoubleFromString(string data)
+    {
+        return double.Parse(data);
+    }
+
+    public static bool GetBoolFromString(string data)
+    {
+        if(data =="true")
+        {
+            return true;
+        }
+        else
+        {
+            return false;
+        }
+    }
+
+    public static int GetIntFromString(string data)
+    {
+        return int.Parse(data);
+    }
+
+    public static string GetStringFromString(string data)
+    {
+        string replaced = data.Replace("\"", string.Empty);
+        replaced = replaced.Replace("[", string.Empty);
+        replaced = replaced.Replace("]", string.Empty);
+        return replaced;
+    }
+}

@@ -1,0 +1,10 @@
+namespace GARDEREL.Tech.ScreenControl
+{
+    public enum NavigationType
+    {
+        openTarget,
+        close,
+        next,
+        previous
+    }
+}

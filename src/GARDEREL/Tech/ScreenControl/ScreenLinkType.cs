@@ -1,0 +1,9 @@
+namespace GARDEREL.Tech.ScreenControl
+{
+    public enum ScreenLinkType
+    {
+        linkedToAny,
+        linkedToAll,
+        linkedToAllAutoOpen
+    }
+}

@@ -1,0 +1,11 @@
+namespace GARDEREL.Utility.GeneralUtility
+{
+
+    public enum Direction
+    {
+        left,
+        up,
+        right,
+        down,
+    }
+}

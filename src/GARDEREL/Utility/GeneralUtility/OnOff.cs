@@ -1,0 +1,8 @@
+namespace GARDEREL.Utility.GeneralUtility
+{
+    public enum OnOff
+    {
+        on,
+        off,
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// enumeration of all genders we support
+/// </summary>
+public enum Gender
+{
+    male,
+    female,
+    other
+}
