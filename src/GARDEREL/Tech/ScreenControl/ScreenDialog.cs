@@ -1,0 +1,49 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace GARDEREL.Tech.ScreenControl
+{
+    public class ScreenDialogOption
+    {
+        public string Text;
+    }
+
+    /// <summary>
+    /// dialog on its own screen: fills the title, message and option buttons, then opens the screen.
+    /// each option button closes the dialog; unused buttons are hidden, the first one stays when no
+    /// option is given
+    /// </summary>
+    public class ScreenDialog : ScreenElement
+    {
+        public Text TitleText;
+        public Text MessageText;
+        public List<GameObject> OptionButtons;
+
+        static ScreenDialog current;
+
+        public override void SetupScreen(IScreen screen)
+        {
+            base.SetupScreen(screen);
+            // the dialog screen starts inactive, so the dialog registers here rather than in Awake
+            current = this;
+        }
+
+        public static void OpenDialog(string title, string message, params ScreenDialogOption[] options)
+        {
+            current.TitleText.text = title;
+            current.MessageText.text = message;
+
+            for (int i = 0; i < current.OptionButtons.Count; i++)
+            {
+                current.OptionButtons[i].SetActive(i < options.Length || i == 0);
+                if (i < options.Length)
+                {
+                    current.OptionButtons[i].GetComponentInChildren<Text>(true).text = options[i].Text;
+                }
+            }
+
+            current.Screen.Open();
+        }
+    }
+}
