@@ -573,12 +573,15 @@ public class DataGetter : SingletonBehaviour<DataGetter>
 
             for (int i = 0; i < firstSplit.Length; i++)
             {
-                firstSplit[i] = firstSplit[i].Replace("{", string.Empty);
-                firstSplit[i] = firstSplit[i].Replace("}", string.Empty);
+                if (firstSplit[i] != string.Empty)
+                {
+                    firstSplit[i] = firstSplit[i].Replace("{", string.Empty);
+                    firstSplit[i] = firstSplit[i].Replace("}", string.Empty);
 
-                NewsData t = new NewsData();
-                t.ToObject(firstSplit[i]);
-                GameLoop.Instance.MessageList.AddMessage(t);
+                    NewsData t = new NewsData();
+                    t.ToObject(firstSplit[i]);
+                    GameLoop.Instance.MessageList.AddMessage(t);
+                }
             }
         }
     }

@@ -31,8 +31,8 @@ public class GPSTester : ScreenButtonResponse
         this.TextLatitude.text = location.latitude + string.Empty;
         this.TextLongtitude.text = location.longitude + string.Empty;
 
-        // The timestamp is cast to long and used as DateTime ticks before it is formatted.
-        DateTime dt = new DateTime((long)location.timestamp);
+        // The timestamp counts seconds since 1970; it is shown as the fix's local date and time.
+        DateTime dt = DateTimeOffset.FromUnixTimeMilliseconds((long)(location.timestamp * 1000)).LocalDateTime;
         this.TextTimestamp.text = dt.ToString();
     }
 

@@ -102,6 +102,7 @@ public class LocationTracker : MonoBehaviour
         this.Longitude = location.longitude;
 
         this.UserTargetPosition = GameLoop.Instance.GameWorldManager.GetGamePos(this.Latitude, this.Longitude);
+        CheckOutOfRange();
 
         // The first fix jumps straight to the target; later fixes are eased toward it in Update.
         if (!this.FirstLocationReceived)
