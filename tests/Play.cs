@@ -1,0 +1,174 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Threading;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// One run of the example: its own backend stand-in on a free port, its own prefs file, the console
+/// captured, and a scene of the example loaded on the phone stand-in.
+/// </summary>
+public sealed class Play : IDisposable
+{
+    private static readonly HttpClient http = new HttpClient();
+
+    private readonly Backend backend;
+    private readonly StringWriter output = new StringWriter();
+    private readonly TextWriter console = Console.Out;
+    private readonly string dataPath = Path.GetTempFileName();
+    private readonly string prefsPath = Path.GetTempFileName();
+    private readonly string server;
+
+    /// <summary>
+    /// settings: pairs of a setting of the data file and the value the backend uses instead.
+    /// </summary>
+    public Play(params (string name, string value)[] settings)
+    {
+        string data = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data.json"));
+        foreach ((string name, string value) in settings)
+        {
+            data = System.Text.RegularExpressions.Regex.Replace(data, "\"" + name + "\": [^,\\n]+", "\"" + name + "\": " + value);
+        }
+        File.WriteAllText(dataPath, data);
+        File.Delete(prefsPath);
+
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        backend = new Backend(dataPath);
+        backend.Start(port);
+        server = "http://127.0.0.1:" + port;
+
+        string local = "=127.0.0.1:" + port;
+        Environment.SetEnvironmentVariable("WEB_HOSTS", "game-api.example" + local + ",game-server.example:3003" + local + ",maps.googleapis.com" + local);
+        Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", prefsPath);
+        Console.SetOut(TextWriter.Synchronized(output));
+        Device.Reset();
+    }
+
+    public string Log
+    {
+        get { return output.ToString(); }
+    }
+
+    public string PrefsFile
+    {
+        get { return File.Exists(prefsPath) ? File.ReadAllText(prefsPath) : string.Empty; }
+    }
+
+    public GameObject Load(string scene)
+    {
+        Device.Reset();
+        return Scenes.Load(scene);
+    }
+
+    /// <summary>
+    /// The game scene of a player the backend already knows, as after registering.
+    /// </summary>
+    public string LoadRegistered(string name = "Alice")
+    {
+        string id = NewPlayer(name, active: false);
+        PlayerPrefs.SetString("userId", id);
+        PlayerPrefs.SetString("userName", name);
+        PlayerPrefs.Save();
+        Load("game");
+        return id;
+    }
+
+    public void Do(params string[] commands)
+    {
+        foreach (string command in commands)
+        {
+            Device.Execute(command);
+        }
+    }
+
+    public void Frames(int count)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            Device.Frame(1f / 30);
+            Thread.Sleep(2);
+        }
+    }
+
+    /// <summary>
+    /// Runs frames until the condition holds, failing after the given real seconds.
+    /// </summary>
+    public void Until(Func<bool> condition, float seconds = 10)
+    {
+        Stopwatch clock = Stopwatch.StartNew();
+        while (!condition())
+        {
+            Assert.True(clock.Elapsed.TotalSeconds < seconds, "timed out; log:\n" + Log);
+            Frames(1);
+        }
+    }
+
+    public void UntilLogged(string text, float seconds = 10)
+    {
+        Until(() => Log.Contains(text), seconds);
+    }
+
+    public static GameObject Find(string path)
+    {
+        return Device.Find(path);
+    }
+
+    public static T Get<T>(string path)
+    {
+        return Device.Find(path).GetComponent<T>();
+    }
+
+    public static bool Open(string path)
+    {
+        GameObject go = Device.Find(path);
+        return go != null && go.activeInHierarchy;
+    }
+
+    /// <summary>
+    /// A request to the backend as another phone sends it.
+    /// </summary>
+    public string Post(string path, params (string name, string value)[] fields)
+    {
+        FormUrlEncodedContent form = new FormUrlEncodedContent(fields.Select(f => new KeyValuePair<string, string>(f.name, f.value)));
+        return http.PostAsync(server + path, form).Result.Content.ReadAsStringAsync().Result;
+    }
+
+    /// <summary>
+    /// Another phone's player: created, at the given place, active unless told, and in the given role.
+    /// </summary>
+    public string NewPlayer(string name, float latitude = Scenes.OriginLatitude, float longitude = Scenes.OriginLongitude, int role = 0, bool active = true)
+    {
+        string id = Post("/CreateNewUser", ("user", "{\"userName\": \"" + name + "\",\"gender\": 0}"), ("mockGPS", "{}")).Trim('"');
+        MovePlayer(id, latitude, longitude);
+        Post("/SetUserState", ("userId", id), ("state", active ? "true" : "false"));
+        Post("/SetUserRole", ("userId", id), ("role", role.ToString()));
+        return id;
+    }
+
+    public void MovePlayer(string id, float latitude, float longitude)
+    {
+        string at = FormattableString.Invariant($"{{\"latitude\": {latitude},\"longitude\": {longitude},\"timestamp\": 1}}");
+        Post("/AddGPSLocation", ("userId", id), ("gps", at));
+    }
+
+    public void Dispose()
+    {
+        Device.Reset();
+        backend.Stop();
+        Console.SetOut(console);
+        File.Delete(dataPath);
+        File.Delete(prefsPath);
+    }
+}
