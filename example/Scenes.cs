@@ -49,7 +49,7 @@ public static class Scenes
         loop.AddComponent<CheckConnection>().urls.Add("https://game-api.example/");
         MessageList messageList = loop.AddComponent<MessageList>();
 
-        Make("DataGetter", root).AddComponent<DataGetter>().timer = 1;
+        Make("DataGetter", root).AddComponent<DataGetter>();
         POIHandler poiHandler = AddPOIHandler(root, prefabs);
         UserPlayer userPlayer = Make("UserPlayer", root).AddComponent<UserPlayer>();
         userPlayer.ColorLerpSpeed = 5;
@@ -218,9 +218,7 @@ public static class Scenes
         areaPlayers.AreaPlayerPrefab = AreaPlayerPrefab(prefabs, true);
         loop.AddComponent<CheckConnection>().urls.Add("http://game-server.example:3003/");
         POIHandler poiHandler = AddPOIHandler(root, prefabs);
-        DataGetterServer server = loop.AddComponent<DataGetterServer>();
-        server.time = 2;
-        server.timer = 1;
+        loop.AddComponent<DataGetterServer>().time = 2;
 
         GameObject camera = Make("Camera", root);
         camera.AddComponent<Camera>();

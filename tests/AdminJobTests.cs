@@ -18,6 +18,7 @@ public class AdminJobTests
             play.NewPlayer("Bob", Scenes.OriginLatitude + 0.001f);
             play.NewPlayer("Zed", Scenes.OriginLatitude - 0.001f, role: 1);
             play.Load("admin");
+            play.Connect();
             play.Until(() => Play.Open(Players + "AreaPlayer(Clone)#1") && POIHandler.Instance.poiItems.Count == 2);
             Assert.Equal("Bob", Play.Get<Text>(Players + "AreaPlayer(Clone)/NameTag/Name").text);
             Assert.Equal("Zed", Play.Get<Text>(Players + "AreaPlayer(Clone)#1/NameTag/Name").text);
@@ -33,6 +34,7 @@ public class AdminJobTests
         {
             string bob = play.NewPlayer("Bob");
             play.Load("admin");
+            play.Connect();
             play.Until(() => Play.Open(Players + "AreaPlayer(Clone)"));
             play.Do("tap " + Players + "AreaPlayer(Clone)");
             Assert.True(Play.Open(Players + "AreaPlayer(Clone)/ZombieButton"));
@@ -43,6 +45,7 @@ public class AdminJobTests
             PlayerPrefs.SetString("userId", bob);
             PlayerPrefs.Save();
             play.Load("game");
+            play.Connect();
             play.Until(() => Play.Open("Game/UI/Dialog") && Play.Get<Text>("Game/UI/Dialog/Title").text == "Zombified!");
         }
     }

@@ -82,7 +82,17 @@ public sealed class Play : IDisposable
         PlayerPrefs.SetString("userName", name);
         PlayerPrefs.Save();
         Load("game");
+        Connect();
         return id;
+    }
+
+    /// <summary>
+    /// Runs frames that take no time until the scene's connection check has answered, so that no
+    /// timer of the scene runs out before.
+    /// </summary>
+    public void Connect()
+    {
+        Until(() => GameLoop.Instance.CheckConnectionHandler.HasConnection, 0);
     }
 
     public void Do(params string[] commands)
@@ -93,11 +103,11 @@ public sealed class Play : IDisposable
         }
     }
 
-    public void Frames(int count)
+    public void Frames(int count, float frameTime = 1f / 30)
     {
         for (int i = 0; i < count; i++)
         {
-            Device.Frame(1f / 30);
+            Device.Frame(frameTime);
             Thread.Sleep(2);
         }
     }
@@ -105,19 +115,19 @@ public sealed class Play : IDisposable
     /// <summary>
     /// Runs frames until the condition holds, failing after the given real seconds.
     /// </summary>
-    public void Until(Func<bool> condition, float seconds = 10)
+    public void Until(Func<bool> condition, float frameTime = 1f / 30)
     {
         Stopwatch clock = Stopwatch.StartNew();
         while (!condition())
         {
-            Assert.True(clock.Elapsed.TotalSeconds < seconds, "timed out; log:\n" + Log);
-            Frames(1);
+            Assert.True(clock.Elapsed.TotalSeconds < 10, "timed out; log:\n" + Log);
+            Frames(1, frameTime);
         }
     }
 
-    public void UntilLogged(string text, float seconds = 10)
+    public void UntilLogged(string text)
     {
-        Until(() => Log.Contains(text), seconds);
+        Until(() => Log.Contains(text));
     }
 
     public static GameObject Find(string path)
