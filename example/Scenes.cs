@@ -269,6 +269,9 @@ public static class Scenes
         MakeButton("QuitButton", home, "Quit", 0, -450).AddComponent<ScreenButtonR_Quit>();
         Navigate(MakeButton("PreviousButton", second, "Previous", 0, 0), NavigationType.previous, null);
         Navigate(MakeButton("BackButton", faded, "Back", 0, 0), NavigationType.previous, null);
+        GameObject skip = Make("SkipButton", faded, 0, -200, 300, 100);
+        skip.AddComponent<Button>().onClick.AddListener(faded.SkipCurrentTransition);
+        Label("Label", skip, "Skip", 0, 0);
         Navigate(MakeButton("BackButton", list, "Back", 0, -800), NavigationType.previous, null);
         NavigateTo(MakeButton("FooterButton", panel, "Footer", 0, 0), footer);
         Close(panel);

@@ -63,8 +63,7 @@ public class ScreenJobTests
             play.Until(() => Play.Open(UI + "Home"));
             Assert.False(Play.Open(UI + "Faded"));
 
-            play.Do("tap " + UI + "Home/FadeButton");
-            faded.SkipCurrentTransition();
+            play.Do("tap " + UI + "Home/FadeButton", "tap " + UI + "Faded/SkipButton");
             Assert.Equal(ScreenState.open, faded.GetState());
             Assert.Equal(1f, group.alpha);
         }
