@@ -442,6 +442,7 @@ public class GameJobTests
             ScreenDialog.OpenDialog("Alone", "No options");
             Assert.True(Play.Open("Game/UI/Dialog/Option1"));
             Assert.False(Play.Open("Game/UI/Dialog/Option2"));
+            Assert.Equal("OK", Play.Get<Text>("Game/UI/Dialog/Option1/Label").text);
         }
     }
 }

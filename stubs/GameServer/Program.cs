@@ -211,7 +211,7 @@ namespace GameServer
                     {
                         _infections.Add(doc.RootElement.Clone());
                         User infected = Find(Str(doc.RootElement, "userid"));
-                        if (infected != null)
+                        if (infected != null && infected.Role == 0)
                         {
                             infected.InfectedTimeStart = now;
                             infected.InfectedTimeEnd = now + Num(_settings, "InRangeTime");

@@ -12,7 +12,7 @@ namespace GARDEREL.Tech.ScreenControl
     /// <summary>
     /// dialog on its own screen: fills the title, message and option buttons, then opens the screen.
     /// each option button closes the dialog; unused buttons are hidden, the first one stays when no
-    /// option is given
+    /// option is given, with the label the scene gave it
     /// </summary>
     public class ScreenDialog : ScreenElement
     {
@@ -21,12 +21,14 @@ namespace GARDEREL.Tech.ScreenControl
         public List<GameObject> OptionButtons;
 
         static ScreenDialog current;
+        string firstLabel;
 
         public override void SetupScreen(IScreen screen)
         {
             base.SetupScreen(screen);
             // the dialog screen starts inactive, so the dialog registers here rather than in Awake
             current = this;
+            firstLabel = OptionButtons[0].GetComponentInChildren<Text>(true).text;
         }
 
         public static void OpenDialog(string title, string message, params ScreenDialogOption[] options)
@@ -40,6 +42,10 @@ namespace GARDEREL.Tech.ScreenControl
                 if (i < options.Length)
                 {
                     current.OptionButtons[i].GetComponentInChildren<Text>(true).text = options[i].Text;
+                }
+                else if (i == 0)
+                {
+                    current.OptionButtons[i].GetComponentInChildren<Text>(true).text = current.firstLabel;
                 }
             }
 
