@@ -38,14 +38,11 @@ namespace GARDEREL.Tech.ScreenControl
 
             for (int i = 0; i < current.OptionButtons.Count; i++)
             {
-                current.OptionButtons[i].SetActive(i < options.Length || i == 0);
-                if (i < options.Length)
+                bool shown = i < options.Length || i == 0;
+                current.OptionButtons[i].SetActive(shown);
+                if (shown)
                 {
-                    current.OptionButtons[i].GetComponentInChildren<Text>(true).text = options[i].Text;
-                }
-                else if (i == 0)
-                {
-                    current.OptionButtons[i].GetComponentInChildren<Text>(true).text = current.firstLabel;
+                    current.OptionButtons[i].GetComponentInChildren<Text>(true).text = i < options.Length ? options[i].Text : current.firstLabel;
                 }
             }
 
