@@ -262,7 +262,7 @@ public class DataGetter : SingletonBehaviour<DataGetter>
     IEnumerator WaitForPostRequest(UnityWebRequest www, Action<UnityWebRequest> callback)
     {
         // wait until request is done
-        yield return www;
+        while (!www.isDone) yield return null;
         if (www.isNetworkError)
         {
             Debug.Log("PostError: " + www.error);
@@ -312,7 +312,7 @@ public class DataGetter : SingletonBehaviour<DataGetter>
 
         if (isGettingUsers) return;
 
-        isGettingUsers = true;
+        isGettingUsers = GameLoop.Instance.CheckConnectionHandler.HasConnection;
 
         WWWForm form = new WWWForm();
 

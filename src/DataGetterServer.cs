@@ -83,7 +83,7 @@ public class DataGetterServer : SingletonBehaviour<DataGetterServer>
     IEnumerator WaitForPostRequest(UnityWebRequest www, Action<UnityWebRequest> callback)
     {
         // wait until request is done
-        yield return www;
+        while (!www.isDone) yield return null;
         if (www.isNetworkError)
         {
             Debug.Log("PostError: " + www.error);
@@ -103,7 +103,7 @@ public class DataGetterServer : SingletonBehaviour<DataGetterServer>
 
         if (isGettingUsers) return;
 
-        isGettingUsers = true;
+        isGettingUsers = GameLoop.Instance.CheckConnectionHandler.HasConnection;
 
         WWWForm form = new WWWForm();
 
@@ -148,13 +148,13 @@ public class DataGetterServer : SingletonBehaviour<DataGetterServer>
                     newActiveUsers.Add(qwe[i].userId);
                     GameLoop.Instance.OtherPlayersManager.AddOrUpdatePlayer(qwe[i].userId, qwe[i].userName, qwe[i].latitude, qwe[i].longitude, qwe[i].userRole);
                 }
-
-                RemoveNotActiveUsers(newActiveUsers);
             }
             else
             {
                 Debug.Log("Got no data");
             }
+
+            RemoveNotActiveUsers(newActiveUsers);
         }
         else
         {

@@ -15,8 +15,8 @@ public class AdminJobTests
     {
         using (Play play = new Play())
         {
-            play.NewPlayer("Bob", Scenes.OriginLatitude + 0.001f);
-            play.NewPlayer("Zed", Scenes.OriginLatitude - 0.001f, role: 1);
+            string bob = play.NewPlayer("Bob", Scenes.OriginLatitude + 0.001f);
+            string zed = play.NewPlayer("Zed", Scenes.OriginLatitude - 0.001f, role: 1);
             play.Load("admin");
             play.Connect();
             play.Until(() => Play.Open(Players + "AreaPlayer(Clone)#1") && POIHandler.Instance.poiItems.Count == 2);
@@ -24,6 +24,17 @@ public class AdminJobTests
             Assert.Equal("Zed", Play.Get<Text>(Players + "AreaPlayer(Clone)#1/NameTag/Name").text);
             Assert.EndsWith("_zombie", Play.Get<Image>(Players + "AreaPlayer(Clone)#1/Image").sprite.name);
             play.Until(() => Play.Get<RectTransform>(Players + "AreaPlayer(Clone)#1").anchoredPosition.y < -111f);
+
+            // Polls that find no connection or whose request fails keep the polling going, and players who all left are removed.
+            GameLoop.Instance.CheckConnectionHandler.HasConnection = false;
+            DataGetterServer.Instance.timer = 0;
+            play.Frames(1);
+            GameLoop.Instance.CheckConnectionHandler.HasConnection = true;
+            play.DropRequests("game-server.example:3003", () => DataGetterServer.Instance.timer = 0);
+            play.Post("/SetUserState", ("userId", bob), ("state", "false"));
+            play.Post("/SetUserState", ("userId", zed), ("state", "false"));
+            play.Until(() => !Play.Open(Players + "AreaPlayer(Clone)") && !Play.Open(Players + "AreaPlayer(Clone)#1"), 1);
+            Assert.Contains("PostError: Cannot connect", play.Log);
         }
     }
 

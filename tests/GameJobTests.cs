@@ -174,6 +174,16 @@ public class GameJobTests
             play.Post("/SetUserState", ("userId", GameLoop.Instance.OtherPlayersManager.OtherPlayers[0].Id), ("state", "false"));
             play.Until(() => !Play.Open(bob));
             Assert.Empty(GameLoop.Instance.OtherPlayersManager.OtherPlayers);
+
+            // Polls that find no connection or whose request fails keep the polling going.
+            GameLoop.Instance.CheckConnectionHandler.HasConnection = false;
+            DataGetter.Instance.timer = 0;
+            play.Frames(1);
+            GameLoop.Instance.CheckConnectionHandler.HasConnection = true;
+            play.DropRequests("game-api.example", () => DataGetter.Instance.timer = 0);
+            play.NewPlayer("Zed");
+            play.Until(() => GameLoop.Instance.OtherPlayersManager.OtherPlayers.Count == 1, 1);
+            Assert.Contains("PostError: Cannot connect", play.Log);
         }
     }
 

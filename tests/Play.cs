@@ -167,6 +167,22 @@ public sealed class Play : IDisposable
         return id;
     }
 
+    /// <summary>
+    /// Sends the named host's requests made meanwhile to a port that holds them for some frames and then drops them unanswered.
+    /// </summary>
+    public void DropRequests(string host, Action meanwhile)
+    {
+        TcpListener hold = new TcpListener(IPAddress.Loopback, 0);
+        hold.Start();
+        string hosts = Environment.GetEnvironmentVariable("WEB_HOSTS");
+        Environment.SetEnvironmentVariable("WEB_HOSTS", host + "=127.0.0.1:" + ((IPEndPoint)hold.LocalEndpoint).Port);
+        meanwhile();
+        Until(() => hold.Pending());
+        Environment.SetEnvironmentVariable("WEB_HOSTS", hosts);
+        Frames(3);
+        hold.Stop();
+    }
+
     public void MovePlayer(string id, float latitude, float longitude)
     {
         string at = FormattableString.Invariant($"{{\"latitude\": {latitude},\"longitude\": {longitude},\"timestamp\": 1}}");

@@ -162,6 +162,7 @@ namespace UnityEngine.Networking
     {
         private readonly string method;
         private readonly byte[] body;
+        private volatile bool done;
 
         public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, byte[] body)
         {
@@ -176,18 +177,30 @@ namespace UnityEngine.Networking
         public string error { get; private set; }
         public bool isNetworkError { get; private set; }
 
+        public bool isDone
+        {
+            get { return done; }
+        }
+
         public static UnityWebRequest Post(string url, WWWForm form)
         {
             return new UnityWebRequest(url, "POST", new DownloadHandler(), form.data);
         }
 
+        /// <summary>
+        /// A request that fails before its answer comes leaves its download handler unfinished.
+        /// </summary>
         public void Send()
         {
             Web.Send(method, url, body, (data, error, networkError) =>
             {
                 this.error = error;
                 isNetworkError = networkError;
-                downloadHandler.Receive(data);
+                if (!networkError)
+                {
+                    downloadHandler.Receive(data);
+                }
+                done = true;
             });
         }
     }
