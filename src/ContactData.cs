@@ -1,3 +1,5 @@
+using System.Globalization;
+
 /// <summary>
 /// Holds one contact record with IDs, coordinates and a timestamp string. ToString builds JSON text
 /// by hand, writing userId under the key userid and leaving numbers unquoted.
@@ -15,8 +17,8 @@ public class ContactData
     {
         return "{ \"contactId\": \"" + contactId +
                "\", \"userid\": \"" + userId +
-               "\", \"latitude\": " + latitude +
-               ", \"longitude\": " + longitude +
+               "\", \"latitude\": " + latitude.ToString(CultureInfo.InvariantCulture) +
+               ", \"longitude\": " + longitude.ToString(CultureInfo.InvariantCulture) +
                ", \"timestamp\": \"" + timestamp + "\"}";
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Networking;
 using GARDEREL.Utility.Singletons;
@@ -85,7 +86,7 @@ public class GPSData
     {
         string nameString = "\""+ GameLoop.Instance.UserDataHandler.UserId + "\"";
         string userNameString = "\"" + GameLoop.Instance.UserDataHandler.UserName + "\"";
-        return "{\"latitude\": " + latitude + ",\"longitude\": " + longitude + ",\"gameX\": " + gameX + ",\"gameY\": " + gameY + ",\"timestamp\": " + timestamp + ",\"userId\": " + "\"" + GameLoop.Instance.UserDataHandler.UserId + "\"" + ",\"userRole\": "+ GameLoop.Instance.UserDataHandler.UserRole + ",\"userName\": " + userNameString + "}";
+        return "{\"latitude\": " + latitude.ToString(CultureInfo.InvariantCulture) + ",\"longitude\": " + longitude.ToString(CultureInfo.InvariantCulture) + ",\"gameX\": " + gameX.ToString(CultureInfo.InvariantCulture) + ",\"gameY\": " + gameY.ToString(CultureInfo.InvariantCulture) + ",\"timestamp\": " + timestamp.ToString(CultureInfo.InvariantCulture) + ",\"userId\": " + "\"" + GameLoop.Instance.UserDataHandler.UserId + "\"" + ",\"userRole\": "+ GameLoop.Instance.UserDataHandler.UserRole + ",\"userName\": " + userNameString + "}";
     }
 }
 
@@ -676,7 +677,7 @@ public class DataGetter : SingletonBehaviour<DataGetter>
 
     public void DownloadMap(float longitude, float latitude, Action<UnityWebRequest> callback)
     {
-        UnityWebRequest www = UnityWebRequestTexture.GetTexture("https://maps.googleapis.com/maps/api/staticmap?center=" + latitude + "," + longitude + "&zoom=16&size=640x640&maptype=terrain&scale=2");
+        UnityWebRequest www = UnityWebRequestTexture.GetTexture("https://maps.googleapis.com/maps/api/staticmap?center=" + latitude.ToString(CultureInfo.InvariantCulture) + "," + longitude.ToString(CultureInfo.InvariantCulture) + "&zoom=16&size=640x640&maptype=terrain&scale=2");
 
         SendRequest(www, callback, false);
     }

@@ -1,15 +1,16 @@
+using System.Globalization;
 using UnityEngine;
 
 public class DataHelpers : MonoBehaviour
 {
     public static float GetFloatFromString(string data)
     {
-        return float.Parse(data);
+        return float.Parse(data, CultureInfo.InvariantCulture);
     }
 
     public static double GetDoubleFromString(string data)
     {
-        return double.Parse(data);
+        return double.Parse(data, CultureInfo.InvariantCulture);
     }
 
     public static bool GetBoolFromString(string data)

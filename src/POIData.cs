@@ -4,6 +4,7 @@
  * fields unchanged.
  */
 using System;
+using System.Globalization;
 using UnityEngine;
 
 [Serializable]
@@ -80,6 +81,6 @@ public class POIData
 	{
 		// Width, Height and the three flags are not written, so parsing this output leaves those
 		// fields as they were.
-		return "{ \"name\": \"" + Name + "\",\"imageName\": \"" + ImageName + "\",\"x\": " + X + ",\"y\": " + Y + "}";
+		return "{ \"name\": \"" + Name + "\",\"imageName\": \"" + ImageName + "\",\"x\": " + X.ToString (CultureInfo.InvariantCulture) + ",\"y\": " + Y.ToString (CultureInfo.InvariantCulture) + "}";
 	}
 }

@@ -6,6 +6,7 @@
  */
 using GARDEREL.Utility.Singletons;
 using System;
+using System.Globalization;
 
 public class UserData
 {
@@ -80,16 +81,16 @@ public class UserData
                     "\"" + userName + "\"" +
                     "," +
                     "\"latitude\": " +
-                    latitude +
+                    latitude.ToString(CultureInfo.InvariantCulture) +
                     "," +
                     "\"longitude\": " +
-                    longitude +
+                    longitude.ToString(CultureInfo.InvariantCulture) +
                     "," +
                     "\"gender\": " +
                     gender +
                     "," +
                     "\"infectionTimestamp\": " +
-                    infectionTimestamp +
+                    infectionTimestamp.ToString(CultureInfo.InvariantCulture) +
                     "," +
                     "\"active\": " +
                     "\"" + active + "\"" +
@@ -119,16 +120,16 @@ public class UserStats
                         "\"" + userId + "\"" +
                         "," +
                         "\"timeAlive\": " +
-                        timeAlive +
+                        timeAlive.ToString(CultureInfo.InvariantCulture) +
                         "," +
                         "\"timeInfected\": " +
-                        timeInfected +
+                        timeInfected.ToString(CultureInfo.InvariantCulture) +
                         "," +
                         "\"timeZombie\": " +
-                        timeZombie +
+                        timeZombie.ToString(CultureInfo.InvariantCulture) +
                         "," +
                         "\"distanceWalked\": " +
-                        distanceWalked +
+                        distanceWalked.ToString(CultureInfo.InvariantCulture) +
                     "}";
         }
     }

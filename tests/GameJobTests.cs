@@ -112,6 +112,7 @@ public class GameJobTests
     {
         using (Play play = new Play())
         {
+            play.DecimalComma();
             string id = play.LoadRegistered();
             play.Until(() => GameLoop.Instance.GameSettingsHandler.SettingsLoaded);
             LocationTracker tracker = GameLoop.Instance.LocationTracker;
@@ -159,6 +160,7 @@ public class GameJobTests
     {
         using (Play play = new Play())
         {
+            play.DecimalComma();
             string id = play.LoadRegistered();
             play.NewPlayer("Bob", Scenes.OriginLatitude + 0.0001f);
             play.Post("/SetUserRole", ("userId", id), ("role", "1"));

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -24,6 +25,7 @@ public sealed class Play : IDisposable
     private readonly Backend backend;
     private readonly StringWriter output = new StringWriter();
     private readonly TextWriter console = Console.Out;
+    private readonly CultureInfo culture = CultureInfo.CurrentCulture;
     private readonly string dataPath = Path.GetTempFileName();
     private readonly string prefsPath = Path.GetTempFileName();
     private readonly string server;
@@ -183,6 +185,17 @@ public sealed class Play : IDisposable
         hold.Stop();
     }
 
+    /// <summary>
+    /// The phone's locale writes decimals with a comma and groups thousands with a dot, until the run ends.
+    /// </summary>
+    public void DecimalComma()
+    {
+        CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        comma.NumberFormat.NumberGroupSeparator = ".";
+        CultureInfo.CurrentCulture = comma;
+    }
+
     public void MovePlayer(string id, float latitude, float longitude)
     {
         string at = FormattableString.Invariant($"{{\"latitude\": {latitude},\"longitude\": {longitude},\"timestamp\": 1}}");
@@ -194,6 +207,7 @@ public sealed class Play : IDisposable
         Device.Reset();
         backend.Stop();
         Console.SetOut(console);
+        CultureInfo.CurrentCulture = culture;
         File.Delete(dataPath);
         File.Delete(prefsPath);
     }
