@@ -31,12 +31,12 @@ public class MessageList : MonoBehaviour
     }
 
     /// <summary>
-    /// Stores the largest id in the list; because the scan starts from 0, negative ids never lower
-    /// the stored value.
+    /// Stores the largest id in the list; because the scan starts from the stored id, older
+    /// messages read again after a restart never lower the stored value.
     /// </summary>
     private void SetId()
     {
-        int messageId = 0;
+        int messageId = PlayerPrefs.GetInt("messageId");
         for (int i = 0; i < messages.Count; i++)
         {
             if (messages[i].MessageId > messageId)

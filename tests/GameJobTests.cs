@@ -287,6 +287,13 @@ public class GameJobTests
             play.Frames(1);
             Assert.Equal(2, Play.Find("Game/UI/Messages/Scroll/Content").transform.childCount);
             Assert.DoesNotContain("Exception", play.Log);
+
+            // After a restart the messages seen before light nothing.
+            PlayerPrefs.Save();
+            play.Load("game");
+            play.Until(() => GameLoop.Instance.MessageList.messages.Count == 2);
+            Assert.False(Play.Get<MessageNotification>(Map + "MessagesButton").NewMessage);
+            Assert.Equal(2, PlayerPrefs.GetInt("messageId"));
         }
     }
 
