@@ -61,7 +61,7 @@ public class GPSData
             {
                 case "latitude": latitude = DataHelpers.GetFloatFromString(s[1]); break;
                 case "longitude": longitude = DataHelpers.GetFloatFromString(s[1]); break;
-                case "timestamp": timestamp = DataHelpers.GetFloatFromString(s[1]); break;
+                case "timestamp": timestamp = DataHelpers.GetDoubleFromString(s[1]); break;
                 case "_id": userId = DataHelpers.GetStringFromString(s[1]); break;
                 case "userRole": userRole = DataHelpers.GetIntFromString(s[1]); break;
                 case "userName": userName = DataHelpers.GetStringFromString(s[1]); break;

@@ -59,9 +59,8 @@ public class UserData
                 case "active":
                     active = (DataHelpers.GetBoolFromString(innerSplit[1]));
                     break;
-                // The value is parsed as a float and then widened into the double field.
                 case "infectionTimestamp":
-                    infectionTimestamp = (DataHelpers.GetFloatFromString(innerSplit[1]));
+                    infectionTimestamp = (DataHelpers.GetDoubleFromString(innerSplit[1]));
                     break;
                 case "gender":
                     gender = (DataHelpers.GetIntFromString(innerSplit[1]));

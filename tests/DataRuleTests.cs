@@ -17,12 +17,12 @@ public class DataRuleTests
         {
             GPSData data = new GPSData();
             data.ToObject("{\"_id\":\"u7\",\"userId\":\"other\",\"userName\":\"Bob\",\"latitude\":52.5,\"longitude\":-5.25,"
-                + "\"timestamp\":12,\"userRole\":2,\"beingInfected\":true,\"infectedTimeStart\":100.5,\"infectedTimeEnd\":200,"
+                + "\"timestamp\":1797601940.5,\"userRole\":2,\"beingInfected\":true,\"infectedTimeStart\":100.5,\"infectedTimeEnd\":200,"
                 + "\"zombifyTimeStart\":300,\"zombifyTimeEnd\":400}");
 
             Assert.Equal("u7", data.userId);
             Assert.Equal("Bob", data.userName);
-            Assert.Equal((52.5f, -5.25f, 12d, 2), (data.latitude, data.longitude, data.timestamp, data.userRole));
+            Assert.Equal((52.5f, -5.25f, 1797601940.5, 2), (data.latitude, data.longitude, data.timestamp, data.userRole));
             Assert.True(data.beingInfected);
             Assert.Equal((100.5, 200d, 300d, 400d), (data.infectionTimeStart, data.infectionTimeEnd, data.zombifyTimeStart, data.zombifyTimeEnd));
             Assert.Contains("Cant place key: userId", play.Log);
@@ -66,9 +66,9 @@ public class DataRuleTests
     public void UserDataReadsOnlyKeysThatMatchExactly()
     {
         UserData user = new UserData();
-        user.ToObject("{userName:Ann,active:true,infectionTimestamp:1.5,gender:2}");
+        user.ToObject("{userName:Ann,active:true,infectionTimestamp:1797601940.5,gender:2}");
 
-        Assert.Equal(("Ann", true, 1.5, 2), (user.userName, user.active, user.infectionTimestamp, user.gender));
+        Assert.Equal(("Ann", true, 1797601940.5, 2), (user.userName, user.active, user.infectionTimestamp, user.gender));
 
         user.ToObject("{\"userName\":\"Bob\", gender:1,Active:false,\"gender\":0}");
 
