@@ -28,6 +28,11 @@ public class ContactRadiusChecker : MonoBehaviour
         OtherPlayer.OnPlayerRoleChanged += PlayerRoleChanged;
     }
 
+    void OnDestroy()
+    {
+        OtherPlayer.OnPlayerRoleChanged -= PlayerRoleChanged;
+    }
+
     /// <summary>
     /// Main logic for determining distance,
     /// compares the player's distance to find out if it's within range.

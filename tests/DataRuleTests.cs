@@ -150,6 +150,13 @@ public class DataRuleTests
 
             Assert.Equal(new[] { "leave in", "enter in" }, events);
             Assert.True(inside.IsWithinRadius);
+
+            // A checker of an unloaded scene reports nothing.
+            events.Clear();
+            play.Load("game");
+            inside.Role = 2;
+            inside.Update(GameLoop.Instance.OtherPlayersManager);
+            Assert.Empty(events);
         }
     }
 
