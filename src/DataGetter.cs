@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.Networking;
 using GARDEREL.Utility.Singletons;
@@ -49,11 +50,11 @@ public class GPSData
         string newString = text.Replace("{", string.Empty);
         newString = newString.Replace("}", string.Empty);
 
-        var t = newString.Split(',');
+        var t = Regex.Split(newString, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
 
         for (int i = 0; i < t.Length; i++)
         {
-            var s = t[i].Split(':');
+            var s = t[i].Split(new[] { ':' }, 2);
             var key = s[0].Replace("\"", string.Empty);
             key = key.Replace("\\", string.Empty);
 
@@ -101,11 +102,11 @@ public class NewsData
         string newString = text.Replace("{", string.Empty);
         newString = newString.Replace("}", string.Empty);
 
-        var t = newString.Split(',');
+        var t = Regex.Split(newString, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
 
         for (int i = 0; i < t.Length; i++)
         {
-            var s = t[i].Split(':');
+            var s = t[i].Split(new[] { ':' }, 2);
             var key = s[0].Replace("\"", string.Empty);
             key = key.Replace("\\", string.Empty);
 

@@ -5,6 +5,7 @@
  */
 using System;
 using System.Globalization;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 [Serializable]
@@ -21,17 +22,17 @@ public class POIData
 	public float Height;
 
 	/// <summary>
-	/// Strips braces, splits on commas, then splits each entry on colons. For example, {"x":3.5}
-	/// gives field x and value 3.5. Unknown keys are skipped, and an entry without a colon throws
-	/// at vr[1].
+	/// Strips braces, splits on commas outside quotes, then splits each entry at its first colon.
+	/// For example, {"x":3.5} gives field x and value 3.5. Unknown keys are skipped, and an entry
+	/// without a colon throws at vr[1].
 	/// </summary>
 	public void ToObject (string text)
 	{
 		string data = text.Replace ("{", string.Empty);
 		data = data.Replace ("}", string.Empty);
-		string[] vars = data.Split (',');
+		string[] vars = Regex.Split (data, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
 		for (int i = 0; i < vars.Length; i++) {
-			string[] vr = vars [i].Split (':');
+			string[] vr = vars [i].Split (new[] { ':' }, 2);
 			string field = vr [0].Replace ("\"", string.Empty);
 			field = field.Replace ("\\", string.Empty);
 			string value = vr [1];

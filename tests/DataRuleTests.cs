@@ -16,12 +16,12 @@ public class DataRuleTests
         using (Play play = new Play())
         {
             GPSData data = new GPSData();
-            data.ToObject("{\"_id\":\"u7\",\"userId\":\"other\",\"userName\":\"Bob\",\"latitude\":52.5,\"longitude\":-5.25,"
+            data.ToObject("{\"_id\":\"u7\",\"userId\":\"other\",\"userName\":\"Bob, the: builder\",\"latitude\":52.5,\"longitude\":-5.25,"
                 + "\"timestamp\":1797601940.5,\"userRole\":2,\"beingInfected\":true,\"infectedTimeStart\":100.5,\"infectedTimeEnd\":200,"
                 + "\"zombifyTimeStart\":300,\"zombifyTimeEnd\":400}");
 
             Assert.Equal("u7", data.userId);
-            Assert.Equal("Bob", data.userName);
+            Assert.Equal("Bob, the: builder", data.userName);
             Assert.Equal((52.5f, -5.25f, 1797601940.5, 2), (data.latitude, data.longitude, data.timestamp, data.userRole));
             Assert.True(data.beingInfected);
             Assert.Equal((100.5, 200d, 300d, 400d), (data.infectionTimeStart, data.infectionTimeEnd, data.zombifyTimeStart, data.zombifyTimeEnd));
@@ -39,10 +39,10 @@ public class DataRuleTests
     public void NewsDataReadsTitleTextAndIdAndSkipsOtherEntries()
     {
         NewsData news = new NewsData();
-        news.ToObject("{\"title\":\"Watch out\",\"text\":\"Run/nnow\",\"author\":\"x\",stray,\"messageId\":12}");
+        news.ToObject("{\"title\":\"Watch out\",\"text\":\"Run, now: go/nnow\",\"author\":\"x\",stray,\"messageId\":12}");
 
         Assert.Equal("Watch out", news.Title);
-        Assert.Equal("Run/nnow", news.Text);
+        Assert.Equal("Run, now: go/nnow", news.Text);
         Assert.Equal(12, news.MessageId);
     }
 
@@ -50,9 +50,9 @@ public class DataRuleTests
     public void PoiDataReadsEveryKeyKeepsMissingFieldsAndThrowsOnEntryWithoutColon()
     {
         POIData poi = new POIData { Width = 7, ShowText = true, KeepImageRotation = true };
-        poi.ToObject("{\"name\":\"Church\",\"imageName\":\"church\",\"x\":25,\"y\":-40.5,\"rotate\":true,\"rotateImage\":false,\"height\":30]");
+        poi.ToObject("{\"name\":\"Church, old: 1200\",\"imageName\":\"church\",\"x\":25,\"y\":-40.5,\"rotate\":true,\"rotateImage\":false,\"height\":30]");
 
-        Assert.Equal(("Church", "church", 25f, -40.5f, 30f), (poi.Name, poi.ImageName, poi.X, poi.Y, poi.Height));
+        Assert.Equal(("Church, old: 1200", "church", 25f, -40.5f, 30f), (poi.Name, poi.ImageName, poi.X, poi.Y, poi.Height));
         Assert.True(poi.KeepRotation);
         Assert.False(poi.KeepImageRotation);
         Assert.Equal(7f, poi.Width);
@@ -70,7 +70,7 @@ public class DataRuleTests
 
         Assert.Equal(("Ann", true, 1797601940.5, 2), (user.userName, user.active, user.infectionTimestamp, user.gender));
 
-        user.ToObject("{\"userName\":\"Bob\", gender:1,Active:false,\"gender\":0}");
+        user.ToObject("{\"userName\":\"Bob, the: builder\", gender:1,Active:false,\"gender\":0}");
 
         Assert.Equal(("Ann", true, 2), (user.userName, user.active, user.gender));
     }

@@ -278,6 +278,7 @@ public class GameJobTests
             Assert.False(notification.NewMessage);
             Assert.Equal("Hi there\nHave fun", Play.Get<Text>("Game/UI/Messages/Scroll/Content/MessageObject(Clone)/Text").text);
             Assert.Equal("Watch out", Play.Get<Text>("Game/UI/Messages/Scroll/Content/MessageObject(Clone)#1/Title").text);
+            Assert.Equal("Zombies have been seen near the church, at 10:30", Play.Get<Text>("Game/UI/Messages/Scroll/Content/MessageObject(Clone)#1/Text").text);
 
             DataGetter.Instance.longTimer = 0;
             play.UntilLogged("POST /GetMessage messageId=2");

@@ -319,13 +319,13 @@ namespace GameServer
             return value.ToString("R", Inv);
         }
 
-        // The game splits answers by hand, so strings may hold no separators or JSON syntax.
+        // The game splits answers by hand, so strings may hold no quotes or JSON braces.
         private static string Clean(string text)
         {
             StringBuilder sb = new StringBuilder();
             foreach (char c in text ?? "")
             {
-                if (c != ',' && c != ':' && c != '"' && c != '\\' && c != '{' && c != '}' && !char.IsControl(c))
+                if (c != '"' && c != '\\' && c != '{' && c != '}' && !char.IsControl(c))
                 {
                     sb.Append(c);
                 }
