@@ -93,5 +93,6 @@ public class CheckConnection : MonoBehaviour
         {
             callback(true);
         }
+        www.Dispose();
     }
 }

@@ -276,6 +276,7 @@ public class DataGetter : SingletonBehaviour<DataGetter>
         }
 
         callback.Invoke(www);
+        www.Dispose();
     }
 
     public void SetUserState(bool state)

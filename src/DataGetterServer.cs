@@ -95,6 +95,7 @@ public class DataGetterServer : SingletonBehaviour<DataGetterServer>
         }
 
         callback.Invoke(www);
+        www.Dispose();
     }
 
     public void GetNearbyUsers(Action<UnityWebRequest> callback)

@@ -33,7 +33,7 @@ public class POIData
 		string[] vars = Regex.Split (data, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
 		for (int i = 0; i < vars.Length; i++) {
 			string[] vr = vars [i].Split (new[] { ':' }, 2);
-			string field = vr [0].Replace ("\"", string.Empty);
+			string field = vr [0].Trim ().Replace ("\"", string.Empty);
 			field = field.Replace ("\\", string.Empty);
 			string value = vr [1];
 			value = value.Replace ("]", string.Empty);

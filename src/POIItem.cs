@@ -44,7 +44,10 @@ public class POIItem : MonoBehaviour
         // string. objText is only touched inside this check.
         if (txtName != null && txtName1 != null)
         {
-            objText.SetActive(data.ShowText);
+            if (objText != null)
+            {
+                objText.SetActive(data.ShowText);
+            }
 
             if(data.ShowText)
             {

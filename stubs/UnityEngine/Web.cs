@@ -108,6 +108,13 @@ namespace UnityEngine
         {
             get { return !done; }
         }
+
+        /// <summary>
+        /// The stand-in holds no native buffers, so there is nothing to free.
+        /// </summary>
+        public void Dispose()
+        {
+        }
     }
 }
 
@@ -202,6 +209,13 @@ namespace UnityEngine.Networking
                 }
                 done = true;
             });
+        }
+
+        /// <summary>
+        /// The stand-in holds no native buffers, so there is nothing to free.
+        /// </summary>
+        public void Dispose()
+        {
         }
     }
 
