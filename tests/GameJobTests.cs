@@ -91,7 +91,9 @@ public class GameJobTests
     {
         using (Play play = new Play())
         {
+            play.DecimalComma();
             play.Load("game");
+            play.Do("gps 52.0910 5.1220");
             play.Until(() => GameLoop.Instance.CheckConnectionHandler.HasConnection);
             Play.Get<ScreenBase>("Game/UI/Register").Open();
             play.Do("tap Game/UI/Register/RegisterButton");
