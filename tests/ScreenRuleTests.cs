@@ -105,7 +105,7 @@ public class ScreenRuleTests
     [Fact]
     public void SwitchControlKeepsOneOpenScreenPerLayer()
     {
-        ScreenBase[] s = Build(null, 0, 0, 1);
+        ScreenBase[] s = Build(x => x[1].gameObject.AddComponent<ScreenAnimator>(), 0, 0, 1);
         IScreenSwitchControl control = s[0].GetSwitchControl();
 
         s[0].Open();
@@ -120,6 +120,7 @@ public class ScreenRuleTests
         s[1].Close();
         Assert.Equal("closed closed open", States(s));
         Assert.Null(control.GetScreenOnLayer(0));
+        Assert.False(s[1].gameObject.activeSelf);
     }
 
     [Fact]

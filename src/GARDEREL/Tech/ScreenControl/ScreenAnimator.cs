@@ -83,6 +83,7 @@ namespace GARDEREL.Tech.ScreenControl
         {
             //override to add animation for closing screen. call CompleteClose to clean up resources after screen is no longer visible
             CompleteClose();
+            FinishClose();
         }
 
         /// <summary>
