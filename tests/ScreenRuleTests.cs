@@ -103,6 +103,24 @@ public class ScreenRuleTests
     }
 
     [Fact]
+    public void SwitchIsBlockedWhenAnyRegisteredCheckSaysNo()
+    {
+        ScreenBase[] s = Build(null, 0, 1);
+        IScreenSwitchControl control = s[0].GetSwitchControl();
+        ScreenSwitchDelegate no = (open, close, stack) => false;
+        control.RegisterAdditionalSwitchCheckEvent(no);
+        control.RegisterAdditionalSwitchCheckEvent((open, close, stack) => true);
+        Assert.Equal(ScreenSwitchResult.blocked, s[0].Open());
+
+        control.UnregisterAdditionalSwitchCheckEvent(no);
+        control.RegisterLayerSwitchCheckEvent((layer, open, close, stack) => layer != 1);
+        control.RegisterLayerSwitchCheckEvent((layer, open, close, stack) => true);
+        Assert.Equal(ScreenSwitchResult.passed, s[0].Open());
+        Assert.Equal(ScreenSwitchResult.blocked, s[1].Open());
+        Assert.Equal("open closed", States(s));
+    }
+
+    [Fact]
     public void SwitchControlKeepsOneOpenScreenPerLayer()
     {
         ScreenBase[] s = Build(x => x[1].gameObject.AddComponent<ScreenAnimator>(), 0, 0, 1);

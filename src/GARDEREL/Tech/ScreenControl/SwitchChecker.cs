@@ -53,7 +53,11 @@ namespace GARDEREL.Tech.ScreenControl
                 int preOpenCount = checkOpen.Count;
                 int preCloseCount = checkClose.Count;
 
-                bool passed = onScreenSwitchCheck(checkOpen, checkClose, stack);
+                bool passed = true;
+                foreach (ScreenSwitchDelegate check in onScreenSwitchCheck.GetInvocationList())
+                {
+                    passed = check(checkOpen, checkClose, stack) && passed;
+                }
                 if (!passed)
                 {
                     return false;
@@ -95,10 +99,13 @@ namespace GARDEREL.Tech.ScreenControl
 
                 for (int o = startIndex; o < layersOpening.Count; o++)
                 {
-                    bool passed = onScreenLayerSwitchCheck(layersOpening[o], open, close, stack);
-                    if (!passed)
+                    foreach (ScreenSwitchLayerDelegate check in onScreenLayerSwitchCheck.GetInvocationList())
                     {
-                        switchPossible = false;
+                        bool passed = check(layersOpening[o], open, close, stack);
+                        if (!passed)
+                        {
+                            switchPossible = false;
+                        }
                     }
                 }
 
