@@ -82,6 +82,15 @@ public class ScreenRuleTests
 
         Assert.Equal(L(s[0], s[2]), stack.Stack);
         Assert.Same(s[0], stack.GetLastOfLayer(0));
+
+        ScreenBase[] t = Build(null, 0, 0, 1, 1);
+        NavigationStack both = new NavigationStack();
+        foreach (ScreenBase screen in t)
+        {
+            both.UpdateStack(L(screen), L());
+        }
+        Assert.Equal(-1, both.UpdateStack(L(t[0], t[2]), L()));
+        Assert.Equal(L(t[0], t[2]), both.Stack);
     }
 
     [Fact]

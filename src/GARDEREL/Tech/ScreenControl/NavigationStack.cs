@@ -120,7 +120,7 @@ namespace GARDEREL.Tech.ScreenControl
             if (open.Count > 1)
             {
                 List<int> openingInStack = new List<int>();
-                List<int> openingInStackIndex = new List<int>();
+                List<IScreen> openingInStackFirst = new List<IScreen>();
 
                 for (int o = 0; o < open.Count; o++)
                 {
@@ -135,18 +135,18 @@ namespace GARDEREL.Tech.ScreenControl
                         if (existingLayerIndex == -1)
                         {
                             openingInStack.Add(layer);
-                            openingInStackIndex.Add(index);
+                            openingInStackFirst.Add(open[o]);
                         }
-                        else if (index < openingInStackIndex[existingLayerIndex])
+                        else if (index < Stack.IndexOf(openingInStackFirst[existingLayerIndex]))
                         {
-                            openingInStackIndex[existingLayerIndex] = index;
+                            openingInStackFirst[existingLayerIndex] = open[o];
                         }
                     }
                 }
 
                 for (int i = 0; i < openingInStack.Count; i++)
                 {
-                    for (int s = openingInStackIndex[i]; s < Stack.Count; s++)
+                    for (int s = Stack.IndexOf(openingInStackFirst[i]); s < Stack.Count; s++)
                     {
                         if (Stack[s].GetLayer() == openingInStack[i])
                         {
