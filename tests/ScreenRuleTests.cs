@@ -70,6 +70,9 @@ public class ScreenRuleTests
         Assert.Same(s[3], stack.GetLastOfLayer(0));
         Assert.Same(s[2], stack.GetLastOfLayer(1));
         Assert.Null(stack.GetLastOfLayer(2));
+
+        Assert.Equal(-1, stack.UpdateStack(null, L(s[1])));
+        Assert.Same(s[0], stack.GetPrevious(s[3]));
     }
 
     [Fact]

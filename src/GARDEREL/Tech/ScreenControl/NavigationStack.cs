@@ -181,6 +181,11 @@ namespace GARDEREL.Tech.ScreenControl
 
         private void AddOpeningToStack(List<IScreen> open)
         {
+            if (open == null)
+            {
+                return;
+            }
+
             for (int o = 0; o < open.Count; o++)
             {
                 if (!Stack.Contains(open[o]))
@@ -210,7 +215,7 @@ namespace GARDEREL.Tech.ScreenControl
                     {
                         if (Stack[s].GetLayer() == layer)
                         {
-                            if (Stack[s].IsOpen() || open.Contains(Stack[s]))
+                            if (Stack[s].IsOpen() || (open != null && open.Contains(Stack[s])))
                             {
                                 okayToClose = true;
                                 break;
