@@ -154,6 +154,22 @@ public class ScreenRuleTests
     }
 
     [Fact]
+    public void NextOnTheLastScreenOfItsLayerStaysThere()
+    {
+        ScreenBase[] s = Build(x =>
+        {
+            GameObject next = new GameObject("Next");
+            next.transform.SetParent(x[1].transform, false);
+            next.AddComponent<ScreenButton>();
+            next.AddComponent<ScreenButtonR_Navigation>().Navigation = NavigationType.next;
+        }, 0, 0, 1);
+
+        s[1].Open();
+        s[1].GetComponentInChildren<ScreenButton>().ButtonLeftClickUp();
+        Assert.Equal("closed open closed", States(s));
+    }
+
+    [Fact]
     public void ReopeningAScreenStillClosingInAnotherTransitionLetsThatTransitionFinish()
     {
         ScreenBase[] s = Build(x => x[0].gameObject.AddComponent<ScreenA_Fade>(), 0, 1);

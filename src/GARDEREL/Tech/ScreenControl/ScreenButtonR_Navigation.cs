@@ -26,7 +26,9 @@ namespace GARDEREL.Tech.ScreenControl
                     Screen.Close ();
                 break;
                 case NavigationType.next:
-                    GetNextScreen().Open();
+                    ScreenBase next = GetNextScreen();
+                    if (next != null)
+                        next.Open();
                 break;
                 case NavigationType.previous:
                     Screen.GetSwitchControl().OpenPreviousScreen(GlobalPrevious ? null : Screen);
@@ -40,7 +42,7 @@ namespace GARDEREL.Tech.ScreenControl
             Transform t = S.transform.parent;
             ScreenBase n = null;
             bool found = false;
-            for (int i = 0; i < t.childCount; i++)
+            for (int i = 0; t != null && i < t.childCount; i++)
             {
                 if (t.GetChild(i) == S.transform)
                 {
