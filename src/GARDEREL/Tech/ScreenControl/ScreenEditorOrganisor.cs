@@ -31,6 +31,11 @@ namespace GARDEREL.Tech.ScreenControl
                     bool foundExcisting = false;
                     for (int j = 0; j < activeScreens.Count; j++)
                     {
+                        if (activeScreens[j] == screens[i])
+                        {
+                            foundExcisting = true;
+                            break;
+                        }
                         if (activeScreens[j] != null && activeScreens[j] != screens[i] && activeScreens[j].GetLayer() == screens[i].GetLayer())
                         {
                             activeScreens[j].gameObject.SetActive(false);
