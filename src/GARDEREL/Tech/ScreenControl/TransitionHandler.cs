@@ -58,9 +58,10 @@ namespace GARDEREL.Tech.ScreenControl
                 return;
             }
 
-            for (int t = 0; t < transitions.Count; t++)
+            List<Transition> checking = new List<Transition>(transitions);
+            for (int t = 0; t < checking.Count; t++)
             {
-                transitions[t].CheckTransitionConflicts(open, close);
+                checking[t].CheckTransitionConflicts(open, close);
             }
         }
 
