@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.Networking;
 using GARDEREL.Utility.Singletons;
@@ -50,7 +49,7 @@ public class GPSData
         string newString = text.Replace("{", string.Empty);
         newString = newString.Replace("}", string.Empty);
 
-        var t = Regex.Split(newString, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
+        var t = DataHelpers.SplitOutsideQuotes(newString);
 
         for (int i = 0; i < t.Length; i++)
         {
@@ -102,7 +101,7 @@ public class NewsData
         string newString = text.Replace("{", string.Empty);
         newString = newString.Replace("}", string.Empty);
 
-        var t = Regex.Split(newString, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
+        var t = DataHelpers.SplitOutsideQuotes(newString);
 
         for (int i = 0; i < t.Length; i++)
         {

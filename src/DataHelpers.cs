@@ -1,4 +1,5 @@
 using System.Globalization;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 public class DataHelpers : MonoBehaviour
@@ -28,6 +29,14 @@ public class DataHelpers : MonoBehaviour
     public static int GetIntFromString(string data)
     {
         return int.Parse(data);
+    }
+
+    /// <summary>
+    /// Splits a record on the commas that stand outside quoted texts.
+    /// </summary>
+    public static string[] SplitOutsideQuotes(string data)
+    {
+        return Regex.Split(data, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
     }
 
     public static string GetStringFromString(string data)

@@ -5,7 +5,6 @@
  */
 using System;
 using System.Globalization;
-using System.Text.RegularExpressions;
 using UnityEngine;
 
 [Serializable]
@@ -30,7 +29,7 @@ public class POIData
 	{
 		string data = text.Replace ("{", string.Empty);
 		data = data.Replace ("}", string.Empty);
-		string[] vars = Regex.Split (data, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
+		string[] vars = DataHelpers.SplitOutsideQuotes (data);
 		for (int i = 0; i < vars.Length; i++) {
 			string[] vr = vars [i].Split (new[] { ':' }, 2);
 			string field = vr [0].Trim ().Replace ("\"", string.Empty);
