@@ -42,8 +42,6 @@ public class GPSData
     public double zombifyTimeStart;
     public double zombifyTimeEnd;
 
-    static Dictionary<string, int> bp;
-
     public void ToObject(string text)
     {
         string newString = text.Replace("{", string.Empty);
@@ -84,7 +82,6 @@ public class GPSData
 
     public override string ToString()
     {
-        string nameString = "\""+ GameLoop.Instance.UserDataHandler.UserId + "\"";
         string userNameString = "\"" + GameLoop.Instance.UserDataHandler.UserName + "\"";
         return "{\"latitude\": " + latitude.ToString(CultureInfo.InvariantCulture) + ",\"longitude\": " + longitude.ToString(CultureInfo.InvariantCulture) + ",\"gameX\": " + gameX.ToString(CultureInfo.InvariantCulture) + ",\"gameY\": " + gameY.ToString(CultureInfo.InvariantCulture) + ",\"timestamp\": " + timestamp.ToString(CultureInfo.InvariantCulture) + ",\"userId\": " + "\"" + GameLoop.Instance.UserDataHandler.UserId + "\"" + ",\"userRole\": "+ GameLoop.Instance.UserDataHandler.UserRole + ",\"userName\": " + userNameString + "}";
     }
@@ -215,7 +212,7 @@ public class DataGetter : SingletonBehaviour<DataGetter>
         if (timer < 0)
         {
             timer = time;
-            GetNearbyUsers(new Action<UnityWebRequest>(GetNearbyPlayersCallBack));
+            GetNearbyUsers(GetNearbyPlayersCallBack);
         }
 
         longTimer -= Time.deltaTime;
@@ -227,7 +224,7 @@ public class DataGetter : SingletonBehaviour<DataGetter>
         }
     }
 
-    void GenericCallbakc(UnityWebRequest www)
+    void GenericCallback(UnityWebRequest www)
     {
         if (www.error == null)
         {
@@ -290,7 +287,7 @@ public class DataGetter : SingletonBehaviour<DataGetter>
 
         UnityWebRequest request = UnityWebRequest.Post(baseUrl + "/SetUserState", form);
 
-        SendRequest(request, new Action<UnityWebRequest>(GenericCallbakc), false);
+        SendRequest(request, GenericCallback, false);
     }
 
     public void SetUserRole(string userId, int userRole)
@@ -305,7 +302,7 @@ public class DataGetter : SingletonBehaviour<DataGetter>
 
         UnityWebRequest request = UnityWebRequest.Post(baseUrl + "/SetUserRole", form);
 
-        SendRequest(request, new Action<UnityWebRequest>(GenericCallbakc), false);
+        SendRequest(request, GenericCallback, false);
     }
 
     public void GetNearbyUsers(Action<UnityWebRequest> callback)
@@ -340,7 +337,7 @@ public class DataGetter : SingletonBehaviour<DataGetter>
             replaceAll = replaceAll.Replace("},", "|");
 
             var firstSplit = replaceAll.Split('|');
-            List<GPSData> qwe = new List<GPSData>();
+            List<GPSData> players = new List<GPSData>();
 
             for (int i = 0; i < firstSplit.Length; i++)
             {
@@ -351,25 +348,25 @@ public class DataGetter : SingletonBehaviour<DataGetter>
 
                     GPSData t = new GPSData();
                     t.ToObject(firstSplit[i]);
-                    qwe.Add(t);
+                    players.Add(t);
                 }
             }
 
-            for (int i = 0; i < qwe.Count; i++)
+            for (int i = 0; i < players.Count; i++)
             {
-                GPSData test = qwe[i];
+                GPSData player = players[i];
 
-                if (test.userId == GameLoop.Instance.UserDataHandler.UserId)
+                if (player.userId == GameLoop.Instance.UserDataHandler.UserId)
                 {
-                    GameLoop.Instance.UserDataHandler.SetUserRole(test.userRole);
-                    GameLoop.Instance.UserDataHandler.SetInfecting(test.beingInfected, test.infectionTimeStart, test.infectionTimeEnd);
-                    GameLoop.Instance.UserDataHandler.SetIncubation(test.zombifyTimeStart, test.zombifyTimeEnd);
+                    GameLoop.Instance.UserDataHandler.SetUserRole(player.userRole);
+                    GameLoop.Instance.UserDataHandler.SetInfecting(player.beingInfected, player.infectionTimeStart, player.infectionTimeEnd);
+                    GameLoop.Instance.UserDataHandler.SetIncubation(player.zombifyTimeStart, player.zombifyTimeEnd);
                 }
                 else
                 {
-                    newActiveUsers.Add(test.userId);
+                    newActiveUsers.Add(player.userId);
 
-                    GameLoop.Instance.OtherPlayersManager.AddOrUpdatePlayer(test.userId, test.userName, test.latitude, test.longitude, test.userRole);
+                    GameLoop.Instance.OtherPlayersManager.AddOrUpdatePlayer(player.userId, player.userName, player.latitude, player.longitude, player.userRole);
                 }
             }
 
@@ -398,7 +395,7 @@ public class DataGetter : SingletonBehaviour<DataGetter>
 
     public void CreateNewUser(UserData user)
     {
-        PostNewUser(user, new Action<UnityWebRequest>(UserSavedCallback));
+        PostNewUser(user, UserSavedCallback);
     }
 
     private void PostNewUser(UserData user, Action<UnityWebRequest> callback)
@@ -445,7 +442,7 @@ public class DataGetter : SingletonBehaviour<DataGetter>
 
     public void AddGPSData(GPSData data)
     {
-        PostGPSData(data, new Action<UnityWebRequest>(GPSSavedCallback));
+        PostGPSData(data, GPSSavedCallback);
     }
 
     private void PostGPSData(GPSData data, Action<UnityWebRequest> callback)
@@ -497,7 +494,7 @@ public class DataGetter : SingletonBehaviour<DataGetter>
 
         UnityWebRequest request = UnityWebRequest.Post(baseUrl + "/AddInfection", form);
 
-        SendRequest(request, new Action<UnityWebRequest>(GenericCallbakc), false);
+        SendRequest(request, GenericCallback, false);
     }
 
     public void PostGlobalData()
@@ -511,7 +508,7 @@ public class DataGetter : SingletonBehaviour<DataGetter>
 
         UnityWebRequest request = UnityWebRequest.Post(baseUrl + "/GetGlobalData", form);
 
-        SendRequest(request, new Action<UnityWebRequest>(GlobalDataCallback), false);
+        SendRequest(request, GlobalDataCallback, false);
     }
 
     private void GlobalDataCallback(UnityWebRequest www)
@@ -542,7 +539,7 @@ public class DataGetter : SingletonBehaviour<DataGetter>
 
         UnityWebRequest request = UnityWebRequest.Post(baseUrl + "/GetMessage", form);
 
-        SendRequest(request, new Action<UnityWebRequest>(MessageCallback), false);
+        SendRequest(request, MessageCallback, false);
     }
 
     public void GetMessages()
@@ -554,7 +551,7 @@ public class DataGetter : SingletonBehaviour<DataGetter>
 
         UnityWebRequest request = UnityWebRequest.Post(baseUrl + "/GetMessage", form);
 
-        SendRequest(request, new Action<UnityWebRequest>(MessageCallback), false);
+        SendRequest(request, MessageCallback, false);
     }
 
     public void MessageCallback(UnityWebRequest www)
@@ -565,13 +562,13 @@ public class DataGetter : SingletonBehaviour<DataGetter>
         }
         else
         {
-            string globalData = www.downloadHandler.text;
+            string replaceAll = www.downloadHandler.text;
 
-            globalData = globalData.Replace("[", string.Empty);
-            globalData = globalData.Replace("]", string.Empty);
-            globalData = globalData.Replace("},", "|");
+            replaceAll = replaceAll.Replace("[", string.Empty);
+            replaceAll = replaceAll.Replace("]", string.Empty);
+            replaceAll = replaceAll.Replace("},", "|");
 
-            var firstSplit = globalData.Split('|');
+            var firstSplit = replaceAll.Split('|');
 
             for (int i = 0; i < firstSplit.Length; i++)
             {
@@ -609,7 +606,7 @@ public class DataGetter : SingletonBehaviour<DataGetter>
 
         UnityWebRequest request = UnityWebRequest.Post(baseUrl + "/SetUserStats", form);
 
-        SendRequest(request, new Action<UnityWebRequest>(GenericCallbakc), false);
+        SendRequest(request, GenericCallback, false);
     }
     #endregion
 
@@ -630,7 +627,7 @@ public class DataGetter : SingletonBehaviour<DataGetter>
 
         UnityWebRequest request = UnityWebRequest.Post(baseUrl + "/AddPOI", form);
 
-        SendRequest(request, new Action<UnityWebRequest>(GenericCallbakc), false);
+        SendRequest(request, GenericCallback, false);
     }
 
     public void GetPOIs()
@@ -639,7 +636,7 @@ public class DataGetter : SingletonBehaviour<DataGetter>
 
         UnityWebRequest request = UnityWebRequest.Post(baseUrl + "/GetPOIs", form);
 
-        SendRequest(request, new Action<UnityWebRequest>(POICallback), false);
+        SendRequest(request, POICallback, false);
     }
 
     public void POICallback(UnityWebRequest www)
@@ -671,7 +668,7 @@ public class DataGetter : SingletonBehaviour<DataGetter>
                 }
             }
 
-            SingletonBehaviour<POIHandler>.Instance.SetPOIData(newPOIs);
+            POIHandler.Instance.SetPOIData(newPOIs);
         }
     }
     #endregion

@@ -44,7 +44,7 @@ public class DataGetterServer : SingletonBehaviour<DataGetterServer>
         if (timer < 0)
         {
             timer = time;
-            GetNearbyUsers(new Action<UnityWebRequest>(GetNearbyPlayersCallBack));
+            GetNearbyUsers(GetNearbyPlayersCallBack);
         }
     }
 
@@ -68,7 +68,7 @@ public class DataGetterServer : SingletonBehaviour<DataGetterServer>
         }
     }
 
-    void GenericCallbakc(UnityWebRequest www)
+    void GenericCallback(UnityWebRequest www)
     {
         if (www.error == null)
         {
@@ -132,7 +132,7 @@ public class DataGetterServer : SingletonBehaviour<DataGetterServer>
 
             if (replaceAll != string.Empty)
             {
-                List<GPSData> qwe = new List<GPSData>();
+                List<GPSData> players = new List<GPSData>();
 
                 for (int i = 0; i < firstSplit.Length; i++)
                 {
@@ -141,13 +141,13 @@ public class DataGetterServer : SingletonBehaviour<DataGetterServer>
 
                     GPSData t = new GPSData();
                     t.ToObject(firstSplit[i]);
-                    qwe.Add(t);
+                    players.Add(t);
                 }
 
-                for (int i = 0; i < qwe.Count; i++)
+                for (int i = 0; i < players.Count; i++)
                 {
-                    newActiveUsers.Add(qwe[i].userId);
-                    GameLoop.Instance.OtherPlayersManager.AddOrUpdatePlayer(qwe[i].userId, qwe[i].userName, qwe[i].latitude, qwe[i].longitude, qwe[i].userRole);
+                    newActiveUsers.Add(players[i].userId);
+                    GameLoop.Instance.OtherPlayersManager.AddOrUpdatePlayer(players[i].userId, players[i].userName, players[i].latitude, players[i].longitude, players[i].userRole);
                 }
             }
             else
@@ -188,7 +188,7 @@ public class DataGetterServer : SingletonBehaviour<DataGetterServer>
 
         UnityWebRequest request = UnityWebRequest.Post(baseUrl + "/SetUserRole", form);
 
-        SendRequest(request, new Action<UnityWebRequest>(GenericCallbakc), false);
+        SendRequest(request, GenericCallback, false);
     }
 
     #region POIS
@@ -199,7 +199,7 @@ public class DataGetterServer : SingletonBehaviour<DataGetterServer>
 
         UnityWebRequest request = UnityWebRequest.Post(baseUrl + "/GetPOIs", form);
 
-        SendRequest(request, new Action<UnityWebRequest>(POICallback), false);
+        SendRequest(request, POICallback, false);
     }
 
     public void POICallback(UnityWebRequest www)
@@ -231,7 +231,7 @@ public class DataGetterServer : SingletonBehaviour<DataGetterServer>
                 }
             }
 
-            SingletonBehaviour<POIHandler>.Instance.SetPOIData(newPOIs);
+            POIHandler.Instance.SetPOIData(newPOIs);
         }
     }
     #endregion
