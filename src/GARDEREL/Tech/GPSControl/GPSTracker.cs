@@ -150,18 +150,18 @@ namespace GARDEREL.Tech.GPSControl
         /// </summary>
         public static float WorldDistance(float latitude_a, float longitude_a, float latitude_b, float longitude_b)
         {
-            float R = 6371000f;
-            float _a, _b, _r, _s;
-            _a = latitude_a  * Mathf.Deg2Rad;
-            _b = latitude_b  * Mathf.Deg2Rad;
+            float earthRadius = 6371000f;
+            float latitudeA, latitudeB, deltaLatitude, deltaLongitude;
+            latitudeA = latitude_a  * Mathf.Deg2Rad;
+            latitudeB = latitude_b  * Mathf.Deg2Rad;
 
-            _r = (latitude_b - latitude_a)  * Mathf.Deg2Rad;
-            _s = (longitude_b - longitude_a) * Mathf.Deg2Rad;
+            deltaLatitude = (latitude_b - latitude_a)  * Mathf.Deg2Rad;
+            deltaLongitude = (longitude_b - longitude_a) * Mathf.Deg2Rad;
 
-            float wA = Mathf.Sin(_r/2) * Mathf.Sin(_r/2) + Mathf.Cos(_a) * Mathf.Cos(_b) * Mathf.Sin(_s/2) * Mathf.Sin(_s/2);
-            float wC = 2 * Mathf.Atan2(Mathf.Sqrt(wA),Mathf.Sqrt(1-wA));
+            float haversine = Mathf.Sin(deltaLatitude/2) * Mathf.Sin(deltaLatitude/2) + Mathf.Cos(latitudeA) * Mathf.Cos(latitudeB) * Mathf.Sin(deltaLongitude/2) * Mathf.Sin(deltaLongitude/2);
+            float centralAngle = 2 * Mathf.Atan2(Mathf.Sqrt(haversine),Mathf.Sqrt(1-haversine));
 
-            return R*wC;
+            return earthRadius*centralAngle;
         }
 
         /* GPS Settings */

@@ -22,7 +22,7 @@ namespace GARDEREL.Tech.ScreenControl
             for (int i = 0; i < dataItems.Count; i++)
             {
                 DemoListItem prefab = dataItems[i].useB ? prefabB : prefabA;
-                DemoListItem item = Instantiate(prefab,List.ScrollViewContents) as DemoListItem;
+                DemoListItem item = Instantiate(prefab,List.ScrollViewContents);
                 item.InitItem(dataItems[i]);
                 List.AddListItem(item.UiTransform);
             }

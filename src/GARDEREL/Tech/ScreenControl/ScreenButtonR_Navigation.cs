@@ -38,28 +38,28 @@ namespace GARDEREL.Tech.ScreenControl
 
         ScreenBase GetNextScreen()
         {
-            ScreenBase S = ((ScreenBase)Screen);
-            Transform t = S.transform.parent;
-            ScreenBase n = null;
+            ScreenBase current = (ScreenBase)Screen;
+            Transform parent = current.transform.parent;
+            ScreenBase next = null;
             bool found = false;
-            for (int i = 0; t != null && i < t.childCount; i++)
+            for (int i = 0; parent != null && i < parent.childCount; i++)
             {
-                if (t.GetChild(i) == S.transform)
+                if (parent.GetChild(i) == current.transform)
                 {
                     found = true;                        
                     continue;
                 }
                 if (found)
                 {
-                    ScreenBase s = t.GetChild(i).GetComponent<ScreenBase>();
-                    if (s != null && s.Layer == S.Layer)
+                    ScreenBase screen = parent.GetChild(i).GetComponent<ScreenBase>();
+                    if (screen != null && screen.Layer == current.Layer)
                     {
-                        n = s;
+                        next = screen;
                         break;
                     }
                 }
             }
-            return n;
+            return next;
         }
     }
 }

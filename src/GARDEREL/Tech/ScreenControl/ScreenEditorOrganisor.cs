@@ -28,23 +28,23 @@ namespace GARDEREL.Tech.ScreenControl
             {
                 if (screens[i] != null && screens[i].gameObject.activeSelf)
                 {
-                    bool foundExcisting = false;
+                    bool foundExisting = false;
                     for (int j = 0; j < activeScreens.Count; j++)
                     {
                         if (activeScreens[j] == screens[i])
                         {
-                            foundExcisting = true;
+                            foundExisting = true;
                             break;
                         }
                         if (activeScreens[j] != null && activeScreens[j] != screens[i] && activeScreens[j].GetLayer() == screens[i].GetLayer())
                         {
                             activeScreens[j].gameObject.SetActive(false);
                             activeScreens[j] = screens[i];
-                            foundExcisting = true;
+                            foundExisting = true;
                             break;
                         }
                     }
-                    if (!foundExcisting)
+                    if (!foundExisting)
                     {
                         activeScreens.Add(screens[i]);
                     }

@@ -51,35 +51,35 @@ namespace GARDEREL.Tech.ScreenControl
 
         private void CheckLinkAll(List<IScreen> open, List<IScreen> close, List<IScreen> stack)
         {
-            bool open1 = false;
+            bool layerOpen = false;
 
             for (int i = 0; i < stack.Count; i++)
             {
                 if (stack[i].GetLayer() == LinkToLayer && stack[i].IsOpen() && !close.Contains(stack[i]))
                 {
-                    open1 = true;
+                    layerOpen = true;
                     break;
                 }
             }
 
-            if (!open1)
+            if (!layerOpen)
             {
                 for (int i = 0; i < open.Count; i++)
                 {
                     if (open[i].GetLayer() == LinkToLayer)
                     {
-                        open1 = true;
+                        layerOpen = true;
                         break;
                     }
                 }
             }
 
-            if (LinkType == ScreenLinkType.linkedToAllAutoOpen && open1 && !Screen.IsOpen())
+            if (LinkType == ScreenLinkType.linkedToAllAutoOpen && layerOpen && !Screen.IsOpen())
             {
                 open.Add(Screen);
             }
             else
-            if (!open1 && Screen.IsOpen())
+            if (!layerOpen && Screen.IsOpen())
             {
                 close.Add(Screen);
             }
