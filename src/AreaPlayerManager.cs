@@ -52,7 +52,6 @@ public class AreaPlayerManager : MonoBehaviour {
             for (int p = 0; p < areaPlayerPool.Count; p++) {
                 if (areaPlayerPool[p].Matches(otherPlayers[u])) {
                     found = true;
-                    int data = otherPlayers[u].Role;
                     areaPlayerPool[p].UpdatePlayer();
                     break;
                 }
@@ -64,7 +63,6 @@ public class AreaPlayerManager : MonoBehaviour {
                 if (firstDisabled == null) {
                     firstDisabled = CreateNewPlayer();
                 }
-                int data = otherPlayers[u].Role;
                 firstDisabled.SetData(otherPlayers[u]);
             }
         }

@@ -34,7 +34,7 @@ public class CheckConnection : MonoBehaviour
     private void Awake()
     {
         // Runs at load, so the first check does not wait for the timer.
-        PingForConncetion(PingCallback);
+        PingForConnection(PingCallback);
     }
 
     // Update is called once per frame
@@ -50,12 +50,12 @@ public class CheckConnection : MonoBehaviour
                 //Set the timer
                 timer = time;
                 //Start a ping through a coroutine
-                PingForConncetion(PingCallback);
+                PingForConnection(PingCallback);
             }
         }
     }
 
-    private void PingForConncetion(Action<bool> callback)
+    private void PingForConnection(Action<bool> callback)
     {
         // An empty list starts no requests, so HasConnection keeps its last value.
         for (int i = 0; i < urls.Count; i++)

@@ -53,8 +53,8 @@ public class ContactRadiusChecker : MonoBehaviour
         for (int i = 0; i < others.Count; i++)
         {
             //Distance isn't calculated. If it's necessary use square root.
-            float distance = (others[i].GamePosition - userPosition).sqrMagnitude;
-            if (distance <= radiusSearchSquared)
+            float sqrDistance = (others[i].GamePosition - userPosition).sqrMagnitude;
+            if (sqrDistance <= radiusSearchSquared)
             {
                 // This is called on every frame that the player is in range, but the event fires
                 // only on frames where it returns true.

@@ -152,9 +152,9 @@ public class LocationTracker : MonoBehaviour
 
         // Compares squared lengths to avoid a square root; with radius 100, (60, 80) gives 10000
         // >= 10000 and counts as outside.
-        float moveDist = this.UserTargetPosition.sqrMagnitude;
+        float sqrDistance = this.UserTargetPosition.sqrMagnitude;
 
-        if (moveDist >= this.WorldInteractableRadius * this.WorldInteractableRadius)
+        if (sqrDistance >= this.WorldInteractableRadius * this.WorldInteractableRadius)
         {
             // The warning opens only on the change from inside to outside. Because
             // IsWithinPlayRange starts false, a player who starts outside gets no dialog.

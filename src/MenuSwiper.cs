@@ -22,11 +22,11 @@ public class MenuSwiper: MonoBehaviour
                 secondPressPos = new Vector2(t.position.x, t.position.y);
                 currentSwipe = new Vector2(secondPressPos.x - firstPressPos.x, secondPressPos.y - firstPressPos.y);
                 currentSwipe.Normalize();
-                var s = (secondPressPos - firstPressPos).magnitude;
-                Debug.Log("SWIPEMAGNITUDE: " + s);
+                var swipeMagnitude = (secondPressPos - firstPressPos).magnitude;
+                Debug.Log("SWIPEMAGNITUDE: " + swipeMagnitude);
                 Debug.Log("TEST: " + currentSwipe.magnitude);
                 //left
-                if (s > 50)
+                if (swipeMagnitude > 50)
                 {
                     if (currentSwipe.x < 0 && currentSwipe.y > -0.5f && currentSwipe.y < 0.5f)
                     {

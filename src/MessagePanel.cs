@@ -23,16 +23,15 @@ public class MessagePanel : ScreenElement
     {
         ClearMessages();
 
-        for (int i = 0; i < GARDEREL.Utility.Singletons.SingletonBehaviour<GameLoop>.Instance.MessageList.messages.Count; ++i)
+        for (int i = 0; i < GameLoop.Instance.MessageList.messages.Count; ++i)
         {
             GameObject msg = Instantiate(messagePrefab, contentTarget);
-            msg.GetComponent<MessageObject>().SetData(GARDEREL.Utility.Singletons.SingletonBehaviour<GameLoop>.Instance.MessageList.messages[i]);
+            msg.GetComponent<MessageObject>().SetData(GameLoop.Instance.MessageList.messages[i]);
             messageObjects.Add(msg);
 
             
         }
-        float finalContentSize=0;
-        finalContentSize = (prefabHeight * messageObjects.Count);
+        float finalContentSize = (prefabHeight * messageObjects.Count);
         contentTarget.sizeDelta =new Vector2(contentTarget.sizeDelta.x, finalContentSize); // scale the content
         if (scrollRect != null)
             scrollRect.verticalNormalizedPosition = 0f;

@@ -17,12 +17,12 @@ public class OneSignalManager : MonoBehaviour
     {
         OSNotificationPayload payload = result.notification.payload;
 
-        Dictionary<string, object> additionData = payload.additionalData;
+        Dictionary<string, object> additionalData = payload.additionalData;
         // Extra data may be absent, so both the dictionary and the key are checked before the
         // value is read.
-        if (additionData != null && additionData.ContainsKey("openScreen"))
+        if (additionalData != null && additionalData.ContainsKey("openScreen"))
         {
-            string screenID = (string)additionData["openScreen"];
+            string screenID = (string)additionalData["openScreen"];
         }
     }
 }

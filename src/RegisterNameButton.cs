@@ -25,15 +25,15 @@ public class RegisterNameButton :ScreenButtonResponse{
             userGender = Gender.other;
         }
 
-        SingletonBehaviour<GameLoop>.Instance.UserDataHandler.SetUserGender(userGender);
-        SingletonBehaviour<GameLoop>.Instance.UserDataHandler.RegisterUserName(username);
+        GameLoop.Instance.UserDataHandler.SetUserGender(userGender);
+        GameLoop.Instance.UserDataHandler.RegisterUserName(username);
         iconHandler.UserGenderUpdated();
         UserLoggedIn();
     }
 
     public void SetUserGender(int gender)
     {
-        SingletonBehaviour<GameLoop>.Instance.UserDataHandler.SetUserGender((Gender)gender);
+        GameLoop.Instance.UserDataHandler.SetUserGender((Gender)gender);
         iconHandler.UserGenderUpdated();
     }
 
