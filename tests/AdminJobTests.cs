@@ -11,7 +11,7 @@ public class AdminJobTests
     private const string Players = "Admin/Camera/World/Players/";
 
     [Fact]
-    public void J19_AdminViewShowsEveryPlayerAndPOI()
+    public void AdminViewShowsEveryPlayerAndPOI()
     {
         using (Play play = new Play())
         {
@@ -39,7 +39,7 @@ public class AdminJobTests
     }
 
     [Fact]
-    public void J20_AdminSetsARoleThatThePlayersGameShows()
+    public void AdminSetsARoleThatThePlayersGameShows()
     {
         using (Play play = new Play())
         {
@@ -62,7 +62,7 @@ public class AdminJobTests
     }
 
     [Fact]
-    public void J21_KeysMoveTheCamera()
+    public void KeysMoveTheCamera()
     {
         using (Play play = new Play())
         {
@@ -77,7 +77,7 @@ public class AdminJobTests
     }
 
     [Fact]
-    public void J28_GPSTrackerKeepsThePathContinuouslyOrByPolling()
+    public void GPSTrackerKeepsThePathContinuouslyOrByPolling()
     {
         using (Play play = new Play())
         {

@@ -21,7 +21,7 @@ public class GameJobTests
     }
 
     [Fact]
-    public void J1_StartConnectsRestoresSettingsTracksAndOpensMapAndCallToAction()
+    public void StartConnectsRestoresSettingsTracksAndOpensMapAndCallToAction()
     {
         using (Play play = new Play())
         {
@@ -42,7 +42,7 @@ public class GameJobTests
     }
 
     [Fact]
-    public void J2_OnboardingPagesTheTutorialAndContinuesOnlyWhenAgreed()
+    public void OnboardingPagesTheTutorialAndContinuesOnlyWhenAgreed()
     {
         using (Play play = new Play())
         {
@@ -74,7 +74,7 @@ public class GameJobTests
     }
 
     [Fact]
-    public void J2_CallToActionClosesForAStoredUser()
+    public void CallToActionClosesForAStoredUser()
     {
         using (Play play = new Play())
         {
@@ -87,7 +87,7 @@ public class GameJobTests
     }
 
     [Fact]
-    public void J3_RegisterKeepsTheIdAndFollowsTheGender()
+    public void RegisterKeepsTheIdAndFollowsTheGender()
     {
         using (Play play = new Play())
         {
@@ -110,7 +110,7 @@ public class GameJobTests
     }
 
     [Fact]
-    public void J4_FixesMoveTheUserAreSentCountedAndCheckedAgainstThePlayArea()
+    public void FixesMoveTheUserAreSentCountedAndCheckedAgainstThePlayArea()
     {
         using (Play play = new Play())
         {
@@ -142,7 +142,7 @@ public class GameJobTests
     }
 
     [Fact]
-    public void J5_ServerSettingsAreSavedAndTheRunningRoundIsShown()
+    public void ServerSettingsAreSavedAndTheRunningRoundIsShown()
     {
         using (Play play = new Play(("Range", "25")))
         {
@@ -158,7 +158,7 @@ public class GameJobTests
     }
 
     [Fact]
-    public void J6_NearbyPlayersAreAddedDrawnAndRemoved()
+    public void NearbyPlayersAreAddedDrawnAndRemoved()
     {
         using (Play play = new Play())
         {
@@ -192,7 +192,7 @@ public class GameJobTests
     }
 
     [Fact]
-    public void J7_AZombieInRangeIsTrackedAndReportedAsAContact()
+    public void AZombieInRangeIsTrackedAndReportedAsAContact()
     {
         using (Play play = new Play())
         {
@@ -214,7 +214,7 @@ public class GameJobTests
     }
 
     [Fact]
-    public void J8_RoleChangesShowDialogsIconsColoursAndNames()
+    public void RoleChangesShowDialogsIconsColoursAndNames()
     {
         using (Play play = new Play())
         {
@@ -243,7 +243,7 @@ public class GameJobTests
     }
 
     [Fact]
-    public void J9_BeingInfectedShowsTheBarAndEscapingIsTold()
+    public void BeingInfectedShowsTheBarAndEscapingIsTold()
     {
         using (Play play = new Play(("InRangeTime", "2")))
         {
@@ -266,7 +266,7 @@ public class GameJobTests
     }
 
     [Fact]
-    public void J10_MessagesAreListedAndStayAfterAnEmptyUpdate()
+    public void MessagesAreListedAndStayAfterAnEmptyUpdate()
     {
         using (Play play = new Play())
         {
@@ -301,7 +301,7 @@ public class GameJobTests
     }
 
     [Fact]
-    public void J11_POIsAreShownAndUpdatedByName()
+    public void POIsAreShownAndUpdatedByName()
     {
         using (Play play = new Play())
         {
@@ -324,7 +324,7 @@ public class GameJobTests
     }
 
     [Fact]
-    public void J12_DevMenuAddsAPOIAtTheUsersPosition()
+    public void DevMenuAddsAPOIAtTheUsersPosition()
     {
         using (Play play = new Play())
         {
@@ -344,7 +344,7 @@ public class GameJobTests
     }
 
     [Fact]
-    public void J13_MapIsDownloadedAndRecentredFarAway()
+    public void MapIsDownloadedAndRecentredFarAway()
     {
         using (Play play = new Play())
         {
@@ -365,7 +365,7 @@ public class GameJobTests
     }
 
     [Fact]
-    public void J14_PauseAndResumeSetTheUserState()
+    public void PauseAndResumeSetTheUserState()
     {
         using (Play play = new Play())
         {
@@ -382,7 +382,7 @@ public class GameJobTests
     }
 
     [Fact]
-    public void J15_DraggingTurnsTheMapWhileLabelsStayUpright()
+    public void DraggingTurnsTheMapWhileLabelsStayUpright()
     {
         using (Play play = new Play())
         {
@@ -398,7 +398,7 @@ public class GameJobTests
     }
 
     [Fact]
-    public void J16_GPSTesterShowsTheFixAndItsTime()
+    public void GPSTesterShowsTheFixAndItsTime()
     {
         using (Play play = new Play())
         {
@@ -419,7 +419,7 @@ public class GameJobTests
     }
 
     [Fact]
-    public void J17_TappingTheHiddenSpotEnoughTimesClearsThePrefs()
+    public void TappingTheHiddenSpotEnoughTimesClearsThePrefs()
     {
         using (Play play = new Play())
         {
@@ -436,7 +436,7 @@ public class GameJobTests
     }
 
     [Fact]
-    public void J18_PushNotificationsReachTheManagersHandler()
+    public void PushNotificationsReachTheManagersHandler()
     {
         using (Play play = new Play())
         {
@@ -449,7 +449,7 @@ public class GameJobTests
     }
 
     [Fact]
-    public void J25_DialogShowsItsOptionsAndAnOptionClosesIt()
+    public void DialogShowsItsOptionsAndAnOptionClosesIt()
     {
         using (Play play = new Play())
         {

@@ -19,7 +19,7 @@ public class ScreenJobTests
     }
 
     [Fact]
-    public void J22_NavigationOpensClosesStepsAndHonoursLocks()
+    public void NavigationOpensClosesStepsAndHonoursLocks()
     {
         using (Play play = LoadScreens())
         {
@@ -43,7 +43,7 @@ public class ScreenJobTests
     }
 
     [Fact]
-    public void J23_FadingScreenFadesInAndOutAndASkipCompletes()
+    public void FadingScreenFadesInAndOutAndASkipCompletes()
     {
         using (Play play = LoadScreens())
         {
@@ -70,7 +70,7 @@ public class ScreenJobTests
     }
 
     [Fact]
-    public void J24_LinkedScreensFollowTheirLayer()
+    public void LinkedScreensFollowTheirLayer()
     {
         using (Play play = LoadScreens())
         {
@@ -90,7 +90,7 @@ public class ScreenJobTests
     }
 
     [Fact]
-    public void J26_ListIsFilledFromDataAndAnItemExpands()
+    public void ListIsFilledFromDataAndAnItemExpands()
     {
         using (Play play = LoadScreens())
         {
@@ -112,7 +112,7 @@ public class ScreenJobTests
     }
 
     [Fact]
-    public void J27_QuitAndURLButtons()
+    public void QuitAndURLButtons()
     {
         using (Play play = LoadScreens())
         {
