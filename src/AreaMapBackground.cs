@@ -45,7 +45,7 @@ public class AreaMapBackground : MonoBehaviour {
             GameLoop.Instance.GameWorldManager.GameLatitude = locationTracker.Latitude;
             GameLoop.Instance.GameWorldManager.GameLongitude = locationTracker.Longitude;
             locationTracker.UserGamePosition -= locationTracker.UserTargetPosition;
-            locationTracker.UserTargetPosition = new Vector2(0, 0);
+            locationTracker.UserTargetPosition = Vector2.zero;
 
       
             DataGetter.Instance.DownloadMap( locationTracker.Longitude, locationTracker.Latitude, 

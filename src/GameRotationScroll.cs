@@ -18,7 +18,7 @@ public class GameRotationScroll : MonoBehaviour, IDragHandler {
             return;
         }
 
-        Vector2 mousePosition = (Vector2) CheckTouchCamera.ScreenToWorldPoint(eventData.position);
+        Vector2 mousePosition = CheckTouchCamera.ScreenToWorldPoint(eventData.position);
         Vector2 centerDirection = (mousePosition.WithZ(0) - RotateTarget.position).normalized;
 
         float xAxis = Vector2.Dot(centerDirection, Vector2.down);
