@@ -24,6 +24,7 @@ public sealed class Play : IDisposable
 
     private readonly Backend backend;
     private readonly StringWriter output = new StringWriter();
+    private readonly TextWriter synchronizedOutput;
     private readonly TextWriter console = Console.Out;
     private readonly CultureInfo culture = CultureInfo.CurrentCulture;
     private readonly string dataPath = Path.GetTempFileName();
@@ -54,13 +55,15 @@ public sealed class Play : IDisposable
         string local = "=127.0.0.1:" + port;
         Environment.SetEnvironmentVariable("WEB_HOSTS", "game-api.example" + local + ",game-server.example:3003" + local + ",maps.googleapis.com" + local);
         Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", prefsPath);
-        Console.SetOut(TextWriter.Synchronized(output));
+        synchronizedOutput = TextWriter.Synchronized(output);
+        Console.SetOut(synchronizedOutput);
         Device.Reset();
     }
 
     public string Log
     {
-        get { return output.ToString(); }
+        // the backend's thread prints while a test reads: read under the writer's own lock
+        get { lock (synchronizedOutput) { return output.ToString(); } }
     }
 
     public string PrefsFile
