@@ -36,7 +36,7 @@ namespace GARDEREL.Tech.ScreenControl
                             foundExisting = true;
                             break;
                         }
-                        if (activeScreens[j] != null && activeScreens[j] != screens[i] && activeScreens[j].GetLayer() == screens[i].GetLayer())
+                        if (activeScreens[j] != null && activeScreens[j].GetLayer() == screens[i].GetLayer())
                         {
                             activeScreens[j].gameObject.SetActive(false);
                             activeScreens[j] = screens[i];
